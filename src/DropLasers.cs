@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class DropLasers : Drop
+{
+    [SerializeField]
+    float m_duration;
+    [SerializeField]
+    int m_horizontalCount;
+    [SerializeField]
+    float m_shotsPerSecond;
+
+    protected override void OnPickUp(GameObject paddle)
+    {
+        // The duration field is not passed; five is used here.
+        paddle.GetComponent<PaddleLaserEffect>().ActivateLasers(m_horizontalCount, m_shotsPerSecond, 5);
+    }
+}
