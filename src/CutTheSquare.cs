@@ -137,3 +137,11 @@ public class CutTheSquare : GameControllerBase
         GameCamera.Instance.transform.position = Vector3.zero + Vector3.back * 2.0f;
     }
 }
+
+public enum eDirection
+{
+    Right,
+    Up,
+    Left,
+    Down
+}

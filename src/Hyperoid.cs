@@ -184,7 +184,7 @@ public class Hyperoid : GameControllerBase
 
     void Update()
     {
-        if (m_gameState == eHyperoidState.StartGame && HyperInput.Touched)
+        if (m_gameState == eHyperoidState.BallOnPaddle && HyperInput.Touched)
         {
             m_gameState = eHyperoidState.Playing;
             UIController.UnPauseTime();
@@ -230,4 +230,11 @@ public class Hyperoid : GameControllerBase
             m_gameState = eHyperoidState.GameOver;
         }
     }
+}
+
+public enum eHyperoidState
+{
+    BallOnPaddle,
+    Playing,
+    GameOver
 }
