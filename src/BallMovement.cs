@@ -50,7 +50,7 @@ public class BallMovement : MonoBehaviour
         {
             v = (new Vector2(
                 v.x,
-                Mathf.Abs(v.x * Mathf.Sign(v.y)))).normalized * v.magnitude;
+                Mathf.Abs(v.x) * Mathf.Sign(v.y))).normalized * v.magnitude;
             m_rigidBody.velocity = v;
         }
 

@@ -264,7 +264,7 @@ public class UIController : MonoBehaviour
 
         if(buttonName == "ButtonContinueAfterGameOver")
         {
-            Hide("MenuPause");
+            Hide("Summary");
             Show("InGameUI");
             UnPauseTime();
             // Continue resumes the game through the controller after the UI is restored and time
