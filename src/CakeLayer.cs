@@ -31,7 +31,16 @@ public class CakeLayer : MonoBehaviour
     {
         m_cakePiecesList = new List<PieceOfCake>();
         // Uncut layer is a single full 0 to 360 wedge.
-        m_cakePiecesList.Add(CakeGenerator.Generate(radius, height, material, 0.0f, 360.0f, 5.0f));
+        AddPiece(CakeGenerator.Generate(radius, height, material, 0.0f, 360.0f, 5.0f));
+    }
+
+    /// <summary>
+    /// Pieces sit in the layer, so they turn and go with the cake.
+    /// </summary>
+    private void AddPiece(PieceOfCake piece)
+    {
+        m_cakePiecesList.Add(piece);
+        piece.transform.SetParent(transform, false);
     }
 
     public void CutAt(float angle)
@@ -56,8 +65,8 @@ public class CakeLayer : MonoBehaviour
                 PieceOfCake cake2 = CakeGenerator.Generate(Radius, Height, Material, angle, m_firstCutAngle, 5.0f);
                 cake1.DistanceFromCenter = 0.25f;
                 cake2.DistanceFromCenter = 0.25f;
-                m_cakePiecesList.Add(cake1);
-                m_cakePiecesList.Add(cake2);
+                AddPiece(cake1);
+                AddPiece(cake2);
                 Destroy(cakePieceToDestroy.gameObject);
             }
             else
@@ -65,18 +74,20 @@ public class CakeLayer : MonoBehaviour
                 for (int i = 0; i < m_cakePiecesList.Count; ++i)
                 {
                     PieceOfCake pieceToCut = m_cakePiecesList[i];
-                    // Angles equal to a piece boundary fall in no piece and cut nothing.
-                    if (angle > pieceToCut.StartAngle && angle < pieceToCut.EndAngle)
+                    // The knife's direction is taken within one turn forward of the piece's start;
+                    // angles equal to a piece boundary fall in no piece and cut nothing.
+                    float pieceAngle = pieceToCut.StartAngle + Mathf.Repeat(angle - pieceToCut.StartAngle, 360.0f);
+                    if (pieceAngle > pieceToCut.StartAngle && pieceAngle < pieceToCut.EndAngle)
                     {
                         // Pieces are removed and appended while iterating; the new pieces are
                         // visited later in the same loop.
                         m_cakePiecesList.Remove(pieceToCut);
-                        PieceOfCake cake1 = CakeGenerator.Generate(Radius, Height, Material, pieceToCut.StartAngle, angle, 5.0f);
-                        PieceOfCake cake2 = CakeGenerator.Generate(Radius, Height, Material, angle, pieceToCut.EndAngle, 5.0f);
+                        PieceOfCake cake1 = CakeGenerator.Generate(Radius, Height, Material, pieceToCut.StartAngle, pieceAngle, 5.0f);
+                        PieceOfCake cake2 = CakeGenerator.Generate(Radius, Height, Material, pieceAngle, pieceToCut.EndAngle, 5.0f);
                         cake1.DistanceFromCenter = 0.25f;
                         cake2.DistanceFromCenter = 0.25f;
-                        m_cakePiecesList.Add(cake1);
-                        m_cakePiecesList.Add(cake2);
+                        AddPiece(cake1);
+                        AddPiece(cake2);
                         Destroy(pieceToCut.gameObject);
                     }
                 }

@@ -8,6 +8,9 @@ public class CutTheCake : GameControllerBase
 
     [SerializeField]
     float m_cutAngle;
+
+    [SerializeField]
+    float m_rotationSpeed;
     // Start is called before the first frame update
     void Start()
     {
@@ -18,11 +21,14 @@ public class CutTheCake : GameControllerBase
     {
 
         Debug.Log("Cake StartNewGame");
-        
+        // A restart replaces the cut cake with a whole one.
+        Destroy(m_cake.gameObject);
+        Start();
     }
 
     void Update()
     {
+        m_cake.transform.Rotate(0.0f, m_rotationSpeed * Time.deltaTime, 0.0f);
         // Cut angle follows the cake's rotation, offset 90 degrees so it stays at a fixed screen
         // direction.
         m_cutAngle = -m_cake.transform.rotation.eulerAngles.y + 90.0f;
