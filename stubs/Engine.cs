@@ -513,7 +513,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in type.GetFields(Members))
                 {
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false)
                         && IsSerializable(field.FieldType))
                     {
                         yield return field;

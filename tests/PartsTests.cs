@@ -66,14 +66,16 @@ public class PartsTests
     }
 
     [ConsoleMethod("speed", "Sets the speed")]
-    public static void Speed(float value) { }
+    internal static void Speed(float value) { }
+
+    static readonly System.Reflection.MethodInfo s_speed = typeof(PartsTests).GetMethod("Speed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
     [Fact]
     public void ConsoleMethodsAreInvalidForAMissingOrDestroyedInstance()
     {
-        ConsoleMethodAttribute attribute = (ConsoleMethodAttribute)typeof(PartsTests).GetMethod("Speed").GetCustomAttributes(typeof(ConsoleMethodAttribute), false).Single();
+        ConsoleMethodAttribute attribute = (ConsoleMethodAttribute)s_speed.GetCustomAttributes(typeof(ConsoleMethodAttribute), false).Single();
         Assert.Equal(("speed", "Sets the speed"), (attribute.Command, attribute.Description));
-        Assert.True(new ConsoleMethodInfo(typeof(PartsTests).GetMethod("Speed"), new[] { typeof(float) }, null, "speed").IsValid());
+        Assert.True(new ConsoleMethodInfo(s_speed, new[] { typeof(float) }, null, "speed").IsValid());
 
         Play.Empty();
         Paddle paddle = new GameObject("Paddle").AddComponent<Paddle>();
