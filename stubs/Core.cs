@@ -25,9 +25,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        Return,
-        Escape,
         Space,
         P,
     }

@@ -170,8 +170,6 @@ namespace UnityEngine
 
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-
         public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();

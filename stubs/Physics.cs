@@ -11,10 +11,7 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D { }
 
-    public class Collider : Behaviour
-    {
-        public bool isTrigger;
-    }
+    public class Collider : Behaviour { }
 
     public class BoxCollider : Collider { }
 
@@ -34,8 +31,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public ContactPoint2D[] contacts;
-
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class Collision

@@ -37,7 +37,6 @@ namespace UnityEngine
         public Vector3 min;
         public Vector3 max;
 
-        public Vector3 center => (min + max) / 2;
         public Vector3 size => max - min;
     }
 
