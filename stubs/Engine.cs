@@ -204,10 +204,9 @@ namespace UnityEngine
                 }
                 else if (obj is Component c && !c.m_destroyed)
                 {
-                    if (c is Behaviour b && b.m_live)
+                    if (c is Behaviour b)
                     {
-                        b.m_live = false;
-                        Send(b, "OnDisable");
+                        SetLive(b, false);
                     }
                     c.m_destroyed = true;
                     c.gameObject.m_components.Remove(c);
@@ -285,10 +284,9 @@ namespace UnityEngine
             }
             foreach (Component c in go.m_components.ToArray())
             {
-                if (c is Behaviour b && b.m_enabled && !b.m_live && go.activeInHierarchy)
+                if (c is Behaviour b && b.m_enabled && go.activeInHierarchy)
                 {
-                    b.m_live = true;
-                    Send(b, "OnEnable");
+                    SetLive(b, true);
                 }
             }
         }
@@ -309,10 +307,9 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_components.ToArray())
             {
-                if (c is Behaviour b && b.m_live)
+                if (c is Behaviour b)
                 {
-                    b.m_live = false;
-                    Send(b, "OnDisable");
+                    SetLive(b, false);
                 }
             }
             foreach (Coroutine co in s_coroutines)
@@ -340,15 +337,16 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
-            if (b.m_enabled && b.m_awoken && !b.m_live && b.gameObject.activeInHierarchy)
+            SetLive(b, b.m_enabled && b.m_awoken && b.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>OnEnable when a behaviour goes live, OnDisable when it stops being live; nothing when neither.</summary>
+        static void SetLive(Behaviour b, bool live)
+        {
+            if (b.m_live != live)
             {
-                b.m_live = true;
-                Send(b, "OnEnable");
-            }
-            else if (!b.m_enabled && b.m_live)
-            {
-                b.m_live = false;
-                Send(b, "OnDisable");
+                b.m_live = live;
+                Send(b, live ? "OnEnable" : "OnDisable");
             }
         }
 
