@@ -179,7 +179,7 @@ namespace Host
             {
                 new DropGenerator.DropDef { prefab = dropBall, probability = 0.05f },
                 new DropGenerator.DropDef { prefab = Drop<DropBallsSpeed>("DropBallsSpeed", "m_speedChange", 2f), probability = 0.05f },
-                new DropGenerator.DropDef { prefab = Drop<DropLasers>("DropLasers", "m_duration", 5f, "m_horizontalCount", 5, "m_shotsPerSecond", 4f), probability = 0.05f },
+                new DropGenerator.DropDef { prefab = Drop<DropLasers>("DropLasers", "m_duration", 3f, "m_horizontalCount", 5, "m_shotsPerSecond", 4f), probability = 0.05f },
                 new DropGenerator.DropDef { prefab = Drop<DropPaddleSize>("DropPaddleSize", "m_duration", 5f, "m_paddleScaleChange", 1.5f), probability = 0.05f },
             };
 

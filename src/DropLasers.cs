@@ -11,7 +11,6 @@ public class DropLasers : Drop
 
     protected override void OnPickUp(GameObject paddle)
     {
-        // The duration field is not passed; five is used here.
-        paddle.GetComponent<PaddleLaserEffect>().ActivateLasers(m_horizontalCount, m_shotsPerSecond, 5);
+        paddle.GetComponent<PaddleLaserEffect>().ActivateLasers(m_horizontalCount, m_shotsPerSecond, m_duration);
     }
 }

@@ -161,7 +161,11 @@ public class Hyperoid : GameControllerBase
             BallMovement[] balls = GetComponentsInChildren<BallMovement>();
             for (int i = 0; i < balls.Length; i++)
             {
-                AnimationMove.Add(balls[i].gameObject, 0, 0.25f, balls[i].transform.position + (Vector3.up * deltaY) );
+                // A ball still held by a falling drop has its movement off and stays with the drop.
+                if (balls[i].enabled)
+                {
+                    AnimationMove.Add(balls[i].gameObject, 0, 0.25f, balls[i].transform.position + (Vector3.up * deltaY) );
+                }
             }
             for (int i = 0; i < m_stages.Count; i++)
             {

@@ -180,7 +180,7 @@ public class HyperoidTests
     GameObject Drop(int index)
     {
         DropGenerator generator = m_play["Hyperoid(Clone)"].GetComponent<DropGenerator>();
-        GameObject drop = Object.Instantiate(generator.drops[index].prefab);
+        GameObject drop = Object.Instantiate(generator.drops[index].prefab, generator.transform);
         drop.transform.position = new Vector3(0, 5, 0);
         return drop;
     }
@@ -202,15 +202,21 @@ public class HyperoidTests
     public void OtherDropsGiveABallSpeedOrLasersAndMissedOnesShrinkAway()
     {
         m_play.Tap();
-        m_play.Do("trigger #" + Drop(0).GetInstanceID() + " Paddle(Clone)", "frames 2");
+        m_play.Do("trigger #" + Drop(2).GetInstanceID() + " Paddle(Clone)", "frames 210");
+        // 3 s at 4 shots a second; float frame time leaves the shot at exactly 3 s on the edge.
+        Assert.InRange(m_play["Hyperoid(Clone)"].GetComponentsInChildren<Laser>().Length, 3 * 4, 3 * 4 + 1);
+
+        GameObject ballDrop = Drop(0);
+        m_play.Do("trigger Ball(Clone) TopEdge", "frames 20", "trigger #" + ballDrop.GetInstanceID() + " Paddle(Clone)");
         Assert.Equal(2, Balls.Count);
+        Assert.Equal(ballDrop.transform.position, Balls[1].transform.position);
         Assert.True(Balls[1].GetComponent<Collider2D>().enabled);
+        m_play.Do("frames 2");
         Assert.Equal(8, Velocity(Balls[1].gameObject).magnitude, 1);
 
+        float[] raised = Balls.Select(b => b.GetComponent<BallMovement>().m_speed + 2).ToArray();
         m_play.Do("trigger #" + Drop(1).GetInstanceID() + " Paddle(Clone)");
-        Assert.All(Balls, b => Assert.Equal(10, b.GetComponent<BallMovement>().m_speed, 1));
-        m_play.Do("trigger #" + Drop(2).GetInstanceID() + " Paddle(Clone)", "frames 30");
-        Assert.NotEmpty(m_play["Hyperoid(Clone)"].GetComponentsInChildren<Laser>());
+        Assert.Equal(raised, Balls.Select(b => b.GetComponent<BallMovement>().m_speed));
 
         GameObject missed = Drop(3);
         missed.transform.position = new Vector3(0, -0.9f, 0);
@@ -219,7 +225,7 @@ public class HyperoidTests
 
         m_play["Hyperoid(Clone)"].GetComponent<DropGenerator>().drops = new List<DropGenerator.DropDef> { new DropGenerator.DropDef { prefab = Drop(3), probability = 1 } };
         DropGenerator.BrickDestroyed(new Vector3(1, 2, 0));
-        Assert.Equal(new Vector3(1, 2, 0), m_play["Hyperoid(Clone)"].GetComponentInChildren<DropPaddleSize>().transform.position);
+        Assert.Equal(new Vector3(1, 2, 0), m_play["Hyperoid(Clone)"].GetComponentsInChildren<DropPaddleSize>().Last().transform.position);
     }
 
     [Fact]
