@@ -56,7 +56,7 @@ public class CutTheSquare : GameControllerBase
     {
         // Input is latched in Update and consumed in FixedUpdate, so presses between physics steps
         // are not lost.
-        if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space))
+        if (HyperInput.Touched || Input.GetKeyDown(KeyCode.Space))
         {
             m_input = true;
         }
@@ -83,6 +83,7 @@ public class CutTheSquare : GameControllerBase
         m_line.SetPosition(m_line.positionCount - 1, m_playerPosition);
         // Score is seconds survived.
         m_points += Time.deltaTime;
+        Points = (int)m_points;
 
         // Touching or passing any bound ends the game; the direction flip only matters if movement
         // continues.
@@ -129,7 +130,6 @@ public class CutTheSquare : GameControllerBase
             m_line.positionCount += 1;
             m_line.SetPosition(m_line.positionCount - 1, m_playerPosition);
         }
-        Points = (int)m_points;
     }
 
     public override void Init()

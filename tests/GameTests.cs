@@ -48,10 +48,14 @@ public class GameTests
     [Fact]
     public void J26_TapsStartAndTurnTheRunnerAndASideEndsTheGame()
     {
-        Play play = new Play("square").Tap().Do("frames 20");
+        Play play = new Play("square").Do("click ButtonSettings", "frames 5");
+        Assert.False(UIControllerGame.Game.GameInProgress);
+        play.Do("click ButtonCloseSettings").Tap().Do("frames 17");
         GameObject player = play["SquarePlayer(Clone)"];
         LineRenderer line = player.GetComponent<LineRenderer>();
         Assert.True(UIControllerGame.Game.GameInProgress);
+        play.Do("click ButtonPause", "click ButtonContinue", "frames 1");
+        Assert.Equal(2, line.positionCount);
         Assert.Equal(-0.5f, player.transform.position.x);
         Assert.InRange(player.transform.position.y, 0, 0.45f);
 
@@ -62,10 +66,16 @@ public class GameTests
         Assert.True(player.transform.position.x > -0.5f);
         Assert.Equal(player.transform.position, line.GetPosition(2));
 
-        play.Do("frames 120");
+        // Ends on the step whose time passes a whole second: the Summary, the label and the best agree.
+        play.Do("frames 5").Tap().Do("frames 120");
         Assert.True(play.Active("Summary"));
         Assert.Equal("GAME OVER!\n\nPOINTS: 1", Play.Label("GameSummary"));
         Assert.Equal("1", Play.Label("Points"));
+        Assert.Equal(1, GALRINOR.SaveData.GetIntValue("bestPoints"));
+
+        play.Do("click ButtonRestart", "frames 5");
+        Assert.False(UIControllerGame.Game.GameInProgress);
+        Assert.Equal(new Vector3(-0.5f, 0.5f, -0.01f), play["SquarePlayer(Clone)"].transform.position);
     }
 
     [Fact]
