@@ -34,6 +34,7 @@ public class CutTheCake : GameControllerBase
         m_cutAngle = -m_cake.transform.rotation.eulerAngles.y + 90.0f;
         if (HyperInput.Touched)
         {
+            GameInProgress = true;
             // Only the most recently added layer, index 0, is cut.
             m_cake.LayerAt(0).CutAt(m_cutAngle);
         }

@@ -15,19 +15,23 @@ public class GameTests
         Cake cake = play["Cake"].GetComponent<Cake>();
         Assert.Equal(3, cake.GetComponentsInChildren<CakeLayer>().Length);
         Assert.InRange(cake.transform.rotation.eulerAngles.y, 29, 32);
-        play.Tap();
+        play.Tap().Do("frames 30");
         Assert.Single(Pieces(cake.LayerAt(0)));
-        play.Do("frames 30").Tap();
+        Assert.True(play.Active("InGameUI"));
+        Assert.False(play.Active("MainMenu") || play.Active("HowToPlay"));
+        play.Tap();
         Assert.Equal(2, Pieces(cake.LayerAt(0)).Count);
         play.Do("frames 30").Tap();
         Assert.Equal(3, Pieces(cake.LayerAt(0)).Count);
         Assert.Equal(360, Pieces(cake.LayerAt(0)).Sum(p => p.EndAngle - p.StartAngle), 3);
         Assert.Single(Pieces(cake.LayerAt(1)));
 
-        UIControllerGame.RestartGame();
-        play.Do("frames 1");
+        play.Do("click ButtonPause", "click ButtonRestart", "frames 30");
         Assert.Single(Engine.SceneObjects, go => go.name == "Cake");
         Assert.Equal(3, play["Cake"].GetComponentsInChildren<PieceOfCake>().Length);
+        Assert.True(play.Active("MainMenu") && play.Active("HowToPlay"));
+        play.Tap().Do("frames 30");
+        Assert.True(UIControllerGame.Game.GameInProgress && play.Active("InGameUI"));
     }
 
     [Fact]
