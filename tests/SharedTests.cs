@@ -133,9 +133,11 @@ public class SharedTests
     public void J06_SavedValuesComeBackInANewScene()
     {
         Play play = new Play("square");
-        SaveData.SetIntValue("coins", 5);
+        SaveData.SetIntValue("coins", 5, true);
         SaveData.AddIntValue("coins", 2);
         SaveData.AddIntValue("gems", 3);
+        // A second SaveData waking leaves the live, unsaved values alone.
+        new GameObject("SaveData").AddComponent<SaveData>();
         Assert.Equal(4, SaveData.GetIntValue("missing", 4));
         Assert.Equal("", SaveData.GetStringValue("missing"));
         SaveData.SetStringValue("name", "ann");
@@ -147,6 +149,7 @@ public class SharedTests
         Assert.Equal(3, SaveData.GetIntValue("gems"));
         Assert.Equal("ann", SaveData.GetStringValue("name"));
         Assert.Equal(stamp, SaveData.GetTimeStamp("last"));
+        Assert.Equal(DateTime.MinValue, SaveData.GetTimeStamp("never"));
     }
 
     [Fact]
@@ -161,9 +164,9 @@ public class SharedTests
         Assert.Equal(-1, SaveData.GetIntValue("coinsA", -1));
         Assert.Equal(-1, SaveData.GetIntValue("coinsB", -1));
         Assert.Equal("", SaveData.GetStringValue("coinsName"));
-        SaveData.Reset("other", exact: true);
+        SaveData.Reset("othe", exact: true);
         Assert.Equal(3, SaveData.GetIntValue("other"));
-        SaveData.Reset("squareother", exact: true);
+        SaveData.Reset("other", exact: true);
         Assert.Equal(0, SaveData.GetIntValue("other"));
 
         SaveData.SetIntValue("kept", 1, true);

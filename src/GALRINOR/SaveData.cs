@@ -60,10 +60,11 @@ namespace GALRINOR {
                 Instance = this;
             }
             else {
+                // The return skips loading, so a duplicate never overwrites the live lists.
                 Destroy(gameObject);
+                return;
             }
 
-            // Also reached by a destroyed duplicate, which reloads through Instance.
             Load();
         }
 
@@ -225,9 +226,8 @@ namespace GALRINOR {
 
         public DateTime GetTimeStampInternal (string id) {
             id = SaveDataPrefix + id;
-            // An id never stamped gives year, month and day 0, which DateTime rejects with an
-            // exception.
-            return new DateTime(GetIntValue(id + "Year"), GetIntValue(id + "Month"), GetIntValue(id + "Day"), GetIntValue(id + "Hour"), GetIntValue(id + "Minute"), GetIntValue(id + "Second"));
+            // An id never stamped reads year, month and day 1, giving DateTime.MinValue.
+            return new DateTime(GetIntValue(id + "Year", 1), GetIntValue(id + "Month", 1), GetIntValue(id + "Day", 1), GetIntValue(id + "Hour"), GetIntValue(id + "Minute"), GetIntValue(id + "Second"));
         }
 
         /// <param name="nameContains">If exact, needs to be an exact match. Else, only contains.</param>
@@ -242,7 +242,7 @@ namespace GALRINOR {
             if (nameContains != null) {
                 for (int i = 0; i < intCells.Count; i++) {
                     if (exact) {
-                        if (intCells[i].Id.Equals(nameContains)) {
+                        if (intCells[i].Id.Equals(SaveDataPrefix + nameContains)) {
                             Debug.Log("Removing? " + intCells[i].Id);
                             intCells.RemoveAt(i);
                             // Steps back after RemoveAt so the element shifted into this index is
@@ -259,7 +259,7 @@ namespace GALRINOR {
 
                 for (int i = 0; i < stringCells.Count; i++) {
                     if (exact) {
-                        if (stringCells[i].Id.Equals(nameContains)) {
+                        if (stringCells[i].Id.Equals(SaveDataPrefix + nameContains)) {
                             Debug.Log("Removing? " + stringCells[i].Id);
                             stringCells.RemoveAt(i);
                             i--;
