@@ -26,7 +26,7 @@ public class TexturedCube : MonoBehaviour
     private int m_backTextureCell;
 
     /// <summary>
-    /// Filled in Awake; OnValidate can call BuildCube before that, and then these are still null.
+    /// Filled in Awake; OnValidate can run before that, so it calls Awake first.
     /// </summary>
     MeshFilter m_meshFilter = null;
 
@@ -86,8 +86,9 @@ public class TexturedCube : MonoBehaviour
 
     public void BuildCube()
     {
-        // Writes into the shared mesh, so every object using that mesh asset changes.
-        Mesh mesh = m_meshFilter.sharedMesh;
+        // Accessing .mesh gives this object its own mesh instance, made if none is set, so a
+        // shared mesh asset is left as it is.
+        Mesh mesh = m_meshFilter.mesh;
         List<Vector3> vertices = new List<Vector3>();
         List<Vector2> uvs = new List<Vector2>();
         List<int> triangles = new List<int>();
@@ -123,6 +124,7 @@ public class TexturedCube : MonoBehaviour
 
     void OnValidate()
     {
+        Awake();
         BuildCube();
     }
 }

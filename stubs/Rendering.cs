@@ -67,13 +67,23 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         [SerializeField] Mesh m_sharedMesh;
+        bool m_ownMesh;
 
-        public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
+        public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; m_ownMesh = false; } }
 
-        /// <summary>Made on first use.</summary>
+        /// <summary>On first use, a copy of the shared mesh (or a new one) that only this filter holds.</summary>
         public Mesh mesh
         {
-            get { return m_sharedMesh ?? (m_sharedMesh = new Mesh()); }
+            get
+            {
+                if (!m_ownMesh)
+                {
+                    Mesh shared = m_sharedMesh ?? new Mesh();
+                    m_sharedMesh = new Mesh { vertices = shared.vertices, uv = shared.uv, triangles = shared.triangles };
+                    m_ownMesh = true;
+                }
+                return m_sharedMesh;
+            }
         }
     }
 

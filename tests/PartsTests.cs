@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using IngameDebugConsole;
 using UnityEngine;
 using Xunit;
@@ -11,14 +12,24 @@ public class PartsTests
     {
         Play.Empty();
         Engine.Building = true;
+        Mesh asset = new Mesh();
+        Material material = new Material { mainTexture = new Texture2D(256, 256) };
         GameObject go = new GameObject("Cube");
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-        go.AddComponent<MeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(256, 256) };
+        go.AddComponent<MeshFilter>().sharedMesh = asset;
+        go.AddComponent<MeshRenderer>().sharedMaterial = material;
         TexturedCube cube = go.AddComponent<TexturedCube>().Set("m_topTextureCell", 3).Set("m_bottomTextureCell", 1).Set("m_frontTextureCell", 2);
+        GameObject bare = new GameObject("NoMeshFilter");
+        bare.AddComponent<MeshRenderer>().sharedMaterial = material;
+        TexturedCube bareCube = bare.AddComponent<TexturedCube>();
+        // The editor can validate a cube before it wakes.
+        typeof(TexturedCube).GetMethod("OnValidate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cube, null);
         Engine.Load();
         cube.BuildCube();
+        bareCube.BuildCube();
 
         Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Empty(asset.vertices);
+        Assert.Equal(24, bare.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
         Assert.Equal((24, 24, 36), (mesh.vertices.Length, mesh.uv.Length, mesh.triangles.Length));
         Assert.Equal(Vector3.one, mesh.bounds.size);
         Assert.All(mesh.vertices.Take(4), v => Assert.Equal(0.5f, v.y, 5));
