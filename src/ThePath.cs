@@ -202,9 +202,9 @@ public class ThePath : GameControllerBase {
         // m_noObstacleUntil.
         if (m_tileIndex % m_distanceBetweenObstacles == 0 && m_tileIndex >= m_noObstacleUntil) {
             var prefabToSpawn = UnityEngine.Random.Range(0, m_obstaclePrefabs.Length);
-            // Rerolls until the prefab differs from the previous obstacle by name; with one
-            // prefab, or all prefabs sharing a name, this never ends.
-            while (m_lastObstacle == m_obstaclePrefabs[prefabToSpawn].name) {
+            // Rerolls until the prefab differs from the previous obstacle by name, while some
+            // prefab has another name; with one prefab, or all sharing a name, it repeats.
+            while (m_lastObstacle == m_obstaclePrefabs[prefabToSpawn].name && Array.Exists(m_obstaclePrefabs, o => o.name != m_lastObstacle)) {
                 prefabToSpawn = UnityEngine.Random.Range(0, m_obstaclePrefabs.Length);
             }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -100,7 +101,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J27_ThePathRunsOverTilesPushesObstaclesAndEndsOnOne()
+    public async Task J27_ThePathRunsOverTilesPushesObstaclesAndEndsOnOne()
     {
         Play play = new Play("path");
         ThePath path = (ThePath)UIControllerGame.Game;
@@ -128,6 +129,12 @@ public class GameTests
         play.Do("collide Player MovingPart", "frames 1");
         Assert.True(play.Active("Summary"));
         Assert.True(path.GameIsOver);
+
+        // With a single obstacle prefab, a new game repeats it instead of rerolling forever.
+        path.Set("m_obstaclePrefabs", Play.Field<Obstacle[]>(path, "m_obstaclePrefabs").Take(1).ToArray());
+        Task restart = Task.Run(path.StartNewGame);
+        Assert.Same(restart, await Task.WhenAny(restart, Task.Delay(5000)));
+        Assert.Equal(200, tiles.Count);
     }
 
     [Fact]
