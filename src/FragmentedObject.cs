@@ -71,9 +71,8 @@ public class FragmentedObject : MonoBehaviour
         {
             m_fragments[i].transform.localPosition = Vector3.Lerp(m_originalPositions[i], m_endPositions[i], progress);
             m_fragments[i].transform.localScale = Vector3.Lerp(m_originalScales[i], m_endScales[i], progress);
-            // Rotation is set in world space while position and scale are local, and lerps Euler
-            // angles, so large end angles spin several turns.
-            m_fragments[i].transform.rotation = Quaternion.Euler(Vector3.Lerp(m_originalRotations[i].eulerAngles, m_endRotations[i], progress));
+            // Rotation lerps Euler angles, so large end angles spin several turns.
+            m_fragments[i].transform.localRotation = Quaternion.Euler(Vector3.Lerp(m_originalRotations[i].eulerAngles, m_endRotations[i], progress));
         }
     }
 

@@ -47,9 +47,9 @@ public class PaddleLaserEffect : MonoBehaviour
                 m_timeToNextShot += 1 / m_shotsPerSecond;
 
                 Vector3 startPosition = m_laserLeft.transform.position;
-                // Spreads shots evenly between the two emitters; a horizontalCount of 1 divides by
-                // zero here.
-                Vector3 delta = (m_laserRight.transform.position - startPosition) / (m_horizontalCount-1);
+                // Spreads shots evenly between the two emitters; a horizontalCount of 1 fires from
+                // the left one.
+                Vector3 delta = (m_laserRight.transform.position - startPosition) / Mathf.Max(m_horizontalCount-1, 1);
                 Vector3 shotPosition = startPosition + delta * m_currentShotIndex;
 
                 GameObject pellet = Instantiate(m_laserPrefab);
