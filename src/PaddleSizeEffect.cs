@@ -3,7 +3,7 @@ using UnityEngine;
 public class PaddleSizeEffect : MonoBehaviour
 {
     Vector3 m_defaultScale;
-    float m_duraiton = 0;
+    float m_duration = 0;
 
     void Awake()
     {
@@ -17,17 +17,17 @@ public class PaddleSizeEffect : MonoBehaviour
     public void SetSize(float size, float duration)
     {
         AnimationScale.Add(gameObject, 0, 0.2f, new Vector3(m_defaultScale.x * size, m_defaultScale.y, m_defaultScale.z), false);
-        m_duraiton = duration;
+        m_duration = duration;
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (m_duraiton > 0)
+        if (m_duration > 0)
         {
-            m_duraiton -= Time.deltaTime;
+            m_duration -= Time.deltaTime;
             // The scale is restored once, on the frame the timer crosses zero.
-            if (m_duraiton <= 0)
+            if (m_duration <= 0)
             {
                 AnimationScale.Add(gameObject, 0, 0.2f, m_defaultScale, false);
             }

@@ -15,7 +15,7 @@ public class Player: MonoBehaviour
     // Get last collectible collided with player.
     public GameObject LastCollectible { get { GameObject last = m_lastCollectible; m_lastCollectible = null; return last; } }
 
-    // Erases all intertion info.
+    // Erases all interaction info.
     public void Reset()
     {
         m_lastObstacle = null;

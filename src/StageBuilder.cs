@@ -125,14 +125,14 @@ public class StageBuilder : MonoBehaviour
         {
             blocksCount /= 4;
         }
-        int emptySlots = 0;
+        int failedPicks = 0;
         for (int i = 0; i < blocksCount; i++)
         {
             int x = UnityEngine.Random.Range(0, width);
             int y = UnityEngine.Random.Range(0, height) + clearRows;
             int localHeight = s.GetHeightAt(x, y);
             // Caps failed picks at about 100 so a crowded grid cannot loop forever.
-            if(emptySlots > 100) {
+            if(failedPicks > 100) {
                 break;
             }
 
@@ -141,7 +141,7 @@ public class StageBuilder : MonoBehaviour
             {
                 // A rejected pick does not use up one of the placements.
                 i--;
-                emptySlots++;
+                failedPicks++;
                 continue;
             }
             else

@@ -17,9 +17,9 @@ public class StagesLoader : MonoBehaviour
         Debug.Log("Load stages");
         m_stagesLayouts = new List<StageLayout>();
 
-        int prefabCount = m_stagesData.Length;
+        int textureCount = m_stagesData.Length;
         Texture2D texture;
-        for (int i = 0; i < prefabCount; i++)
+        for (int i = 0; i < textureCount; i++)
         {
             Debug.Log("Loading " + m_stagesData[i].name);
             texture = m_stagesData[i];
@@ -68,12 +68,12 @@ public class StagesLoader : MonoBehaviour
                     //Empty for to iterate on y axis
                 }
 
-                int emptySlotsPerRowCount = 1;
+                int layerCount = 1;
                 // Layers of a level are stacked copies of its grid, each height plus 1 pixels
                 // tall; black in the marker column counts layers, capped at 7.
-                while (pixels[(x - 1) + ((y - 1) + (layoutHeight + 1) * emptySlotsPerRowCount) * width].Equals(layoutEnd) && emptySlotsPerRowCount < 7)
+                while (pixels[(x - 1) + ((y - 1) + (layoutHeight + 1) * layerCount) * width].Equals(layoutEnd) && layerCount < 7)
                 {
-                    emptySlotsPerRowCount++;
+                    layerCount++;
                 }
                 //Level width
                 newStageLayout = new StageLayout(layoutWidth, layoutHeight);
@@ -83,7 +83,7 @@ public class StagesLoader : MonoBehaviour
                     {
                         StackLayout newStackLayout = new StackLayout();
                         newStageLayout.m_layoutData.Add(newStackLayout);
-                        for (int h = 0; h < emptySlotsPerRowCount; h++)
+                        for (int h = 0; h < layerCount; h++)
                         {
                             // Layer h sits h times height plus 1 pixels further along; unmatched
                             // colours add nothing, which leaves the stack shorter.
@@ -127,7 +127,7 @@ public class StagesLoader : MonoBehaviour
 
                 m_stagesLayouts.Add(newStageLayout);
                 // Moves past every layer of this level to where the next level's marker should be.
-                y += (layoutHeight + 1) * emptySlotsPerRowCount;
+                y += (layoutHeight + 1) * layerCount;
             }
         
         }
