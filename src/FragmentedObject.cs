@@ -43,7 +43,7 @@ public class FragmentedObject : MonoBehaviour
             m_endPositions[i] = (m_fragments[i].transform.localPosition * 2 + Random.insideUnitSphere) * 50f;
             m_endRotations[i] = Random.insideUnitSphere * 720f;
             // Default end scale is zero, so fragments shrink away completely by progress 1.
-            m_endScales[i] = Vector3.one * 0;
+            m_endScales[i] = Vector3.zero;
         }
     }
 

@@ -58,7 +58,7 @@ public class Stage : MonoBehaviour
 
         // Cells are centred on X and start at local Y 0, so the stage's own position is its bottom
         // edge.
-        float scale = (m_defaultWidth) / (width);
+        float scale = m_defaultWidth / width;
         for (int i = 0; i < width; i++)
         {
             for (int j = 0; j < height; j++)

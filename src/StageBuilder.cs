@@ -97,7 +97,7 @@ public class StageBuilder : MonoBehaviour
 
         // Picks where the band of full rows starts, offset past the lower clear rows, so the band
         // fits inside the play area.
-        int fillRowsIndex = (int)UnityEngine.Random.Range(0, height - minFullRows + 1) + clearRows;
+        int fillRowsIndex = UnityEngine.Random.Range(0, height - minFullRows + 1) + clearRows;
 
         for (int i = 0; i < s.Width; i++)
         {

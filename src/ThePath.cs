@@ -121,7 +121,7 @@ public class ThePath : GameControllerBase {
         }
 
         if (Input.GetMouseButton(0) && !waitForFingerUp) {
-            var direction = (Vector3)Input.mousePosition - m_inputStartPosition;
+            var direction = Input.mousePosition - m_inputStartPosition;
 
             // A drag counts as a swipe only past one eighth of the screen width, and
             // waitForFingerUp allows one swipe per touch.

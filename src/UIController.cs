@@ -39,9 +39,7 @@ public class UIController : MonoBehaviour
 
     private void FindLabelsRecursive(Transform t)
     {
-        TextMeshProUGUI label = null;
-
-        label = t.GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI label = t.GetComponent<TextMeshProUGUI>();
 
         if (label != null)
         {
@@ -212,11 +210,9 @@ public class UIController : MonoBehaviour
 
     private Transform FindRecursive(Transform t, string childName)
     {
-        Transform result = null;
-
         // Breadth check of direct children before descending, so a shallower match wins over a
         // deeper one.
-        result = t.Find(childName);
+        Transform result = t.Find(childName);
 
         if (result != null)
         {
@@ -229,8 +225,7 @@ public class UIController : MonoBehaviour
 
             if (r != null)
             {
-                result = r;
-                return result;
+                return r;
             }
         }
 
